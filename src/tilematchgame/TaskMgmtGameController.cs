@@ -241,6 +241,7 @@ namespace com.valretia.games.tilematchgame
 
         void DeselectAllForms()
         {
+            mSelectedForm = null;
             for (int i = 0; i < _formButtons.Length; i++)
             {
                 Transform highlight = _formButtons[i].transform.Find("ImgHighlight");

@@ -32,6 +32,8 @@ namespace com.valretia.games.whackamole
         /// </summary>
         private float mCurrentWaveCount;
         private float mCurrentIntervalTime;
+        private int mCorrectCount;
+        private int mIncorrectCount;
 
         protected override bool pIsGameWon
         {
@@ -87,6 +89,8 @@ namespace com.valretia.games.whackamole
         {            
             mCurrentWaveCount = _waveMoleCount;
             mCurrentSpawnInterval = _spawnIntervalMax;
+            mCorrectCount = 0;
+            mIncorrectCount = 0;
             _hud.Reset();
             if(_countDownTimer != null) { _countDownTimer.Reset(); }
         }
@@ -175,12 +179,17 @@ namespace com.valretia.games.whackamole
             // Clicks after game over are ignored, so they cost no lives.
             if (mIsGameOn == false) { return; }
 
-            // Clicking a mole with zero or negative score costs a life, while positive-score moles
-            // cost nothing here.
+            // Clicking a mole with zero or negative score costs a life and counts as incorrect, while
+            // a positive-score mole counts as correct.
             if (mole.pClickScore <= 0)
             {
                 if (_audioManager != null) { _audioManager.PlayGameSound(_incorrectClickAudio); }
                 _livesPanel.RemoveLife();
+                _hud.SetIncorrectScore(++mIncorrectCount);
+            }
+            else
+            {
+                _hud.SetCorrectScore(++mCorrectCount);
             }
 
             if (_livesPanel.pIsLifeLeft == false)

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace com.valretia.ecigame.ui
+{
+    public class GameHudBase : MonoBehaviour
+    {
+        public virtual void Start()
+        {
+        }
+    }
+}
