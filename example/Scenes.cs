@@ -175,7 +175,7 @@ namespace example
         protected override string GameState()
         {
             return "correct " + CorrectText.text + " incorrect " + IncorrectText.text + " slots "
-                + string.Join(" ", Slots.Select((s, i) => i + ":" + (MolesUp(i).Length > 0 ? string.Join("+", MolesUp(i).Select(m => m.name)) : "-")));
+                + string.Join(" ", Slots.Select((s, i) => i + ":" + string.Join("+", MolesUp(i).Select(m => m.name).DefaultIfEmpty("-"))));
         }
     }
 
