@@ -92,6 +92,19 @@ public class GameTests
         Assert.All(expected.Zip(gaps), pair => Assert.InRange(pair.Second, pair.First - 1, pair.First + 1));
         // Zero-score moles escape at no cost.
         Assert.Equal(3, scene.Lives.pNumLivesLeft);
+
+        // An escaped mole still in sight counts for nothing when clicked, and its delayed close
+        // leaves alone a mole spawned in the slot meanwhile.
+        WhackAMoleScene again = Begin<WhackAMoleScene>("whackamole", s => s.Controller.Set("_spawnIntervalMax", 100.0f));
+        MoleSlot slot0 = again.Slots[0];
+        Do(again, "close");
+        slot0.SpawnMole();
+        RunUntil(again, () => slot0.pIsMoleSpawned == false);
+        Engine.Click(slot0.GetComponentsInChildren<Mole>().Single().gameObject);
+        slot0.SpawnMole();
+        Assert.Contains("correct 00 incorrect 00 slots 0:", Do(again, "wait 0.6"));
+        Assert.True(slot0.pIsMoleSpawned);
+        Assert.Equal("Open", slot0.GetComponentsInChildren<Image>().Single().name);
     }
 
     [Fact]

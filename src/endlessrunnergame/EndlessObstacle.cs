@@ -19,7 +19,7 @@ namespace com.valretia.games.endlessrunnergame
         protected override void OnPlayerCollided(EndlessRunnerPlayerController player)
         {            
             // This only reports the hit, and the player decides what it does.
-            player.OnObstacleHit(this);
+            if (player != null) { player.OnObstacleHit(this); }
         }
     }
 }

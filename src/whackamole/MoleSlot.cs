@@ -141,6 +141,10 @@ namespace com.valretia.games.whackamole
 
         void OnMoleClicked(Mole mole)
         {
+            // A mole that has escaped stays in sight until its delayed close, but is no longer
+            // the slot's to click.
+            if (mole != mCurrentMole) { return; }
+
             if (_animator != null && mCurrentMole != null)
             {
                 if (mCurrentMole.pClickScore > 0) { _animator.Play(_badMoleClickedAnimName); }
@@ -161,8 +165,9 @@ namespace com.valretia.games.whackamole
         {
             // WaitForSeconds runs on scaled time.
             yield return new WaitForSeconds(_slotOpenDelay);
-            mole.Hide();
-            OpenSlot(false);
+            // A mole spawned in the slot meanwhile stays up, and so does the open slot.
+            if (mole != mCurrentMole) { mole.Hide(); }
+            if (pIsMoleSpawned == false) { OpenSlot(false); }
         }
     }
 }
