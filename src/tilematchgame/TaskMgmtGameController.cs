@@ -135,7 +135,7 @@ namespace com.valretia.games.tilematchgame
             // sprite array needs nine entries, and a fixed _gender must cast to 0 to 2.
             int face = (3 * gender) + Random.Range(0, 3);
             int hair = (3 * gender) + Random.Range(0, 3);
-            int cost = (3 * gender) + Random.Range(0, 3);
+            int costume = (3 * gender) + Random.Range(0, 3);
 
 
             List<int> availableSpace = new List<int>();
@@ -148,7 +148,7 @@ namespace com.valretia.games.tilematchgame
             {
                 int index = Random.Range(0, availableSpace.Count);
                 _requestingNPCSlots[availableSpace[index]].Show(this, 
-                    nextRequest, _costumes[cost], _faces[face], _hair[hair], OnRequesterLeft);
+                    nextRequest, _costumes[costume], _faces[face], _hair[hair], OnRequesterLeft);
                 // Only a request that was actually shown leaves the pool.
                 mUnusedRequests.RemoveAt(unusedReqIdx);
             }
