@@ -145,7 +145,7 @@ namespace com.valretia.games.whackamole
             // the slot's to click.
             if (mole != mCurrentMole) { return; }
 
-            if (_animator != null && mCurrentMole != null)
+            if (_animator != null)
             {
                 if (mCurrentMole.pClickScore > 0) { _animator.Play(_badMoleClickedAnimName); }
                 else { _animator.Play(_lifeLostAnimName); }
